@@ -1,0 +1,20 @@
+// Plain stand-in for BepInEx, the plug-in loader: the plug-in's base class and attributes.
+using System;
+using UnityEngine;
+
+namespace BepInEx
+{
+    public abstract class BaseUnityPlugin : MonoBehaviour { }
+
+    public class BepInPlugin : Attribute
+    {
+        public BepInPlugin(string guid, string name, string version) { }
+    }
+
+    public class BepInDependency : Attribute
+    {
+        public enum DependencyFlags { HardDependency = 1 }
+
+        public BepInDependency(string guid, DependencyFlags flags) { }
+    }
+}
