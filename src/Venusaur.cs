@@ -49,24 +49,24 @@ namespace Venusaur
             // Commando's first renderer material serves as a template. Each copy is a separate
             // Instantiate, so the three textures don't overwrite each other or Commando's
             // material.
-            Material matD1 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
-            matD1.SetColor("_Color", Color.white);
-            matD1.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("body").GetTexture("_MainTex"));
-            matD1.SetColor("_EmColor", Color.white);
-            matD1.SetFloat("_EmPower", 0);
-            matD1.SetFloat("_NormalStrength", 1);
-            Material matD2 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
-            matD2.SetColor("_Color", Color.white);
-            matD2.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("flower").GetTexture("_MainTex"));
-            matD2.SetColor("_EmColor", Color.white);
-            matD2.SetFloat("_EmPower", 0);
-            matD2.SetFloat("_NormalStrength", 1);
-            Material matD3 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
-            matD3.SetColor("_Color", Color.white);
-            matD3.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("leaves").GetTexture("_MainTex"));
-            matD3.SetColor("_EmColor", Color.white);
-            matD3.SetFloat("_EmPower", 0);
-            matD3.SetFloat("_NormalStrength", 1);
+            Material matBody = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
+            matBody.SetColor("_Color", Color.white);
+            matBody.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("body").GetTexture("_MainTex"));
+            matBody.SetColor("_EmColor", Color.white);
+            matBody.SetFloat("_EmPower", 0);
+            matBody.SetFloat("_NormalStrength", 1);
+            Material matFlower = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
+            matFlower.SetColor("_Color", Color.white);
+            matFlower.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("flower").GetTexture("_MainTex"));
+            matFlower.SetColor("_EmColor", Color.white);
+            matFlower.SetFloat("_EmPower", 0);
+            matFlower.SetFloat("_NormalStrength", 1);
+            Material matLeaves = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
+            matLeaves.SetColor("_Color", Color.white);
+            matLeaves.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("leaves").GetTexture("_MainTex"));
+            matLeaves.SetColor("_EmColor", Color.white);
+            matLeaves.SetFloat("_EmPower", 0);
+            matLeaves.SetFloat("_NormalStrength", 1);
             // Anything this skin does not list is taken from the body's first, default skin.
             SkinDefInfo skin = new SkinDefInfo
             {
@@ -94,21 +94,21 @@ namespace Venusaur
                     {
                         // Entries are paired by index with the mesh replacements below: renderer 0
                         // gets body and "venusaur", 1 gets flower, 2 gets leaves.
-                        defaultMaterial = matD1,
+                        defaultMaterial = matBody,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
                         renderer = rend[0]
                     },
                     new CharacterModel.RendererInfo
                     {
-                        defaultMaterial = matD2,
+                        defaultMaterial = matFlower,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
                         renderer = rend[1]
                     },
                     new CharacterModel.RendererInfo
                     {
-                        defaultMaterial = matD3,
+                        defaultMaterial = matLeaves,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
                         renderer = rend[2]
